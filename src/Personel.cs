@@ -292,11 +292,11 @@ namespace pumaPersonel
                         }
                         if (personel.UcretTipi == "Haftalık")
                         {
-                            if (dongu.Date > giris.Date.AddDays(7 * personel.UcretMiktar)) giris = dongu;
+                            if (dongu.Date >= giris.Date.AddDays(7 * personel.UcretMiktar)) giris = dongu;
                         }
                         if (personel.UcretTipi == "Günlük")
                         {
-                            if (dongu.Date > giris.Date.AddDays(personel.UcretMiktar)) giris = dongu;
+                            if (dongu.Date >= giris.Date.AddDays(personel.UcretMiktar)) giris = dongu;
                         }
                         // The very first eligible day credits nothing, so the starting day's block
                         // is not paid in advance.
