@@ -284,10 +284,10 @@ namespace pumaPersonel
                         if (personel.UcretTipi == "Aylık")
                         {
                             // Monthly blocks roll over when the day of month matches the block
-                            // start and at least one month length has passed.
+                            // start and the length of the block's first month has passed.
                             if (dongu.Day == giris.Day)
                             {
-                                if (dongu.Date >= giris.Date.AddDays(DateTime.DaysInMonth(dongu.Year, dongu.Month))) giris = dongu;
+                                if (dongu.Date >= giris.Date.AddDays(DateTime.DaysInMonth(giris.Year, giris.Month))) giris = dongu;
                             }
                         }
                         if (personel.UcretTipi == "Haftalık")

@@ -118,6 +118,13 @@ namespace pumaPersonel.Tests
             Assert.Equal(200, PersonelEkstra.PersonelBakiye(kart, liste, new DateTime(2026, 3, 10), true), 6);
             // After the closing, the next block starts a week later, on 15 March.
             Assert.Equal(700, PersonelEkstra.PersonelBakiye(kart, liste, new DateTime(2026, 3, 15), true), 6);
+
+            // Monthly 3000 from 1 November: 30 days accrue 3000; the block for November is credited
+            // on 1 December, although December is the longer month.
+            PersonelKarti aylik = Kart("Aylık", 3000, 1);
+            PersonelHareketList kasim = new PersonelHareketList { Hareket(7, new DateTime(2026, 11, 1), IslemTipi.IseGiris) };
+            Assert.Equal(3000, PersonelEkstra.PersonelBakiye(aylik, kasim, new DateTime(2026, 11, 30), false), 6);
+            Assert.Equal(3000, PersonelEkstra.PersonelBakiye(aylik, kasim, new DateTime(2026, 12, 1), true), 6);
         }
 
         [Fact]
