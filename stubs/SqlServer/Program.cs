@@ -128,7 +128,8 @@ namespace SqlServerStandIn
             m_objIstemci = Istemci;
             m_objAkis = Istemci.GetStream();
             m_objYazici = new BinaryWriter(m_objCevap);
-            m_objSqlite = new SqliteConnection("Data Source=" + Dosya);
+            // Not pooled, so a transaction left open is rolled back when its client goes away.
+            m_objSqlite = new SqliteConnection("Data Source=" + Dosya + ";Pooling=False");
         }
 
         /// <summary>
@@ -156,7 +157,7 @@ namespace SqlServerStandIn
                     Gonder();
                 }
             }
-            catch (IOException) { }
+            catch (Exception) { }  // a broken or unsupported request ends only this connection
             finally
             {
                 m_objSqlite.Dispose();
@@ -412,7 +413,7 @@ namespace SqlServerStandIn
                         Bitti(bitti, (ushort)(komut == 0 ? 0x01 : 0x11), komut, komut == 0 ? 0 : sayi);
                     }
                 }
-                catch (SqliteException e)
+                catch (Exception e)
                 {
                     HataYaz(e.Message);
                     return false;
