@@ -298,14 +298,9 @@ namespace SqlServerStandIn
                 k += uz;
                 if (uz == 0) return DBNull.Value;
                 int b = k - uz;
-                if (tip == 0x6D) return uz == 4 ? BitConverter.ToSingle(v, b) : BitConverter.ToDouble(v, b);
-                if (tip == 0x6F)
-                {
-                    DateTime t = uz == 8 ? new SqlDateTime(BitConverter.ToInt32(v, b), BitConverter.ToInt32(v, b + 4)).Value
-                        : new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(v, b)).AddMinutes(BitConverter.ToUInt16(v, b + 2));
-                    return TarihYaz(t);
-                }
-                return uz == 1 ? v[b] : uz == 2 ? BitConverter.ToInt16(v, b) : uz == 4 ? BitConverter.ToInt32(v, b) : BitConverter.ToInt64(v, b);
+                if (tip == 0x6D) return BitConverter.ToDouble(v, b);
+                if (tip == 0x6F) return TarihYaz(new SqlDateTime(BitConverter.ToInt32(v, b), BitConverter.ToInt32(v, b + 4)).Value);
+                return uz == 1 ? v[b] : uz == 4 ? BitConverter.ToInt32(v, b) : BitConverter.ToInt64(v, b);
             }
             if (tip == 0xE7)
             {
