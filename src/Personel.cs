@@ -13,7 +13,8 @@ namespace pumaPersonel
     {
         /// <summary>
         /// Returns the next pay date, or NullDate when the card or list is null, CariID is not
-        /// positive, or no Devir/IseGiris movement exists.
+        /// positive, no Devir/IseGiris movement exists, or, with no MaasOdeme day, UcretTipi is
+        /// unrecognised.
         /// </summary>
         public static DateTime PersonelMaasTarihi(PersonelKarti personel, PersonelHareketList phlist, DateTime NullDate)
         {
@@ -50,14 +51,16 @@ namespace pumaPersonel
             {
                 //devir tarihini ata
                 maas = phlist[devirhareketindex].Tarih;
-                // Steps forward from the start date until it reaches the present. Any UcretTipi
-                // other than the three listed strings never advances the date, so this loop does
-                // not end.
+                // Steps forward from the start date until it reaches the present; months are
+                // counted from the start date so a start on the 31st is not held at the 28th. Any
+                // UcretTipi other than the three listed strings has no period, so NullDate.
+                int ay = 0;
                 while (maas < DateTime.Now)
                 {
-                    if (personel.UcretTipi == "Aylık") maas = maas.AddMonths(1);
-                    if (personel.UcretTipi == "Haftalık") maas = maas.AddDays(7);
-                    if (personel.UcretTipi == "Günlük") maas = maas.AddDays(1);
+                    if (personel.UcretTipi == "Aylık") maas = phlist[devirhareketindex].Tarih.AddMonths(++ay);
+                    else if (personel.UcretTipi == "Haftalık") maas = maas.AddDays(7);
+                    else if (personel.UcretTipi == "Günlük") maas = maas.AddDays(1);
+                    else return NullDate;
                 }
             }
             return maas;
@@ -145,13 +148,15 @@ namespace pumaPersonel
             DateTime hakedis = NullDate;
             //devir tarihini ata
             hakedis = phlist[devirhareketindex].Tarih;
-            // Same stepping rule as PersonelMaasTarihi, so an unrecognised UcretTipi never leaves
-            // this loop.
+            // Same stepping rule as PersonelMaasTarihi, so an unrecognised UcretTipi gives
+            // NullDate.
+            int ay = 0;
             while (hakedis < DateTime.Now)
             {
-                if (personel.UcretTipi == "Aylık") hakedis = hakedis.AddMonths(1);
-                if (personel.UcretTipi == "Haftalık") hakedis = hakedis.AddDays(7);
-                if (personel.UcretTipi == "Günlük") hakedis = hakedis.AddDays(1);
+                if (personel.UcretTipi == "Aylık") hakedis = phlist[devirhareketindex].Tarih.AddMonths(++ay);
+                else if (personel.UcretTipi == "Haftalık") hakedis = hakedis.AddDays(7);
+                else if (personel.UcretTipi == "Günlük") hakedis = hakedis.AddDays(1);
+                else return NullDate;
             }
             hakedis = hakedis.AddDays(-1);
 
@@ -179,13 +184,16 @@ namespace pumaPersonel
             if (devirhareketindex < 0) return baslangic;
 
             DateTime devirtarihi = phlist[devirhareketindex].Tarih;
-            // An unrecognised UcretTipi never advances devirtarihi, so the loop does not end once
-            // devirtarihi is before baslangic.
+            // Months are counted from the start date, as in PersonelMaasTarihi. An unrecognised
+            // UcretTipi cannot advance devirtarihi, so baslangic is returned once devirtarihi is
+            // before it.
+            int ay = 0;
             while (devirtarihi < baslangic)
             {
-                if (personel.UcretTipi == "Aylık") devirtarihi = devirtarihi.AddMonths(1);
-                if (personel.UcretTipi == "Haftalık") devirtarihi = devirtarihi.AddDays(7);
-                if (personel.UcretTipi == "Günlük") devirtarihi = devirtarihi.AddDays(1);
+                if (personel.UcretTipi == "Aylık") devirtarihi = phlist[devirhareketindex].Tarih.AddMonths(++ay);
+                else if (personel.UcretTipi == "Haftalık") devirtarihi = devirtarihi.AddDays(7);
+                else if (personel.UcretTipi == "Günlük") devirtarihi = devirtarihi.AddDays(1);
+                else return baslangic;
             }
             devirtarihi = devirtarihi.AddDays(-1);
 

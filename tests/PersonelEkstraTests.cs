@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using pumaPersonel;
 using Xunit;
 using IslemTipi = pumaPersonel.PersonelHareket.PersonelIslemTipi;
@@ -31,7 +32,7 @@ namespace pumaPersonel.Tests
         }
 
         [Fact]
-        public void PersonelMaasTarihi_SabitGunVeAylikAdim()
+        public async Task PersonelMaasTarihi_SabitGunVeAylikAdim()
         {
             DateTime ayBasi = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
             PersonelHareketList liste = new PersonelHareketList { Hareket(7, ayBasi.AddMonths(-3), IslemTipi.IseGiris) };
@@ -46,6 +47,17 @@ namespace pumaPersonel.Tests
 
             PersonelHareketList girissiz = new PersonelHareketList { Hareket(7, ayBasi, IslemTipi.Avans, 100) };
             Assert.Equal(m_dtmBos, PersonelEkstra.PersonelMaasTarihi(kart, girissiz, m_dtmBos));
+
+            // An unknown UcretTipi has no period to step by: no date, rather than a hang.
+            PersonelKarti bilinmeyen = Kart("", 3000, 1);
+            Task<DateTime[]> sonuc = Task.Run(() => new[]
+            {
+                PersonelEkstra.PersonelMaasTarihi(bilinmeyen, liste, m_dtmBos),
+                PersonelEkstra.PersonelHakedisTarihi(bilinmeyen, liste, m_dtmBos),
+                PersonelEkstra.PersonelDevirTarihi(bilinmeyen, liste, ayBasi),
+            });
+            Assert.Same(sonuc, await Task.WhenAny(sonuc, Task.Delay(5000)));
+            Assert.Equal(new[] { m_dtmBos, m_dtmBos, ayBasi }, await sonuc);
         }
 
         [Fact]
