@@ -326,7 +326,9 @@ namespace pumaPersonel
             //database fields set.
             dr["ID"] = m_lngID;
             dr["PersonelID"] = m_lngPersonelID;
-            dr["Tarih"] = m_dtmTarih;
+            // Stored to the whole second, as the key text forms match it; a Tarih taken from
+            // DateTime.Now would otherwise keep milliseconds that no later match finds.
+            dr["Tarih"] = m_dtmTarih.AddTicks(-(m_dtmTarih.Ticks % TimeSpan.TicksPerSecond));
             dr["SiraNo"] = m_intSiraNo;
             // The enum is stored as its underlying number, such as 110 for IseGiris.
             dr["IslemTipi"] = m_objIslemTipi;

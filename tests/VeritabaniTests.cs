@@ -136,6 +136,13 @@ namespace pumaPersonel.Tests
                 PersonelHareket kalan = new PersonelHareket(scn, null, 5, gun, 0);
                 Assert.Equal(avans.ID, kalan.ID);
                 Assert.Equal(175, kalan.Tutar);
+
+                // A new movement is dated now, with milliseconds; saving again updates it and
+                // deleting finds it.
+                PersonelHareket simdi = new PersonelHareket();
+                Assert.Equal("DB.SqlInsert", simdi.Save(scn, null).Bilgi);
+                Assert.Equal("DB.SqlUpdate", simdi.Save(scn, null).Bilgi);
+                Assert.Equal("1", simdi.Delete(scn, null).Bilgi);
             }
         }
 
