@@ -587,6 +587,7 @@ namespace pumaPersonel
             }
             sqldr.Close();
             sqldr.Dispose();
+            scmd.Dispose();
             return new ResultInfo(true, resval, null);
         }//fn Load
         /// <summary>

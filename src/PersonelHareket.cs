@@ -274,6 +274,7 @@ namespace pumaPersonel
             }
             sqldr.Close();
             sqldr.Dispose();
+            scmd.Dispose();
             return new ResultInfo(true, resval, null);
         }//fn Load
         /// <summary>
@@ -376,6 +377,7 @@ namespace pumaPersonel
                 return new ResultInfo(false, "0 ID", null);
             }
 
+            maxid.Dispose();
             return new ResultInfo(true, resval, null);
         }//fn Save
         /// <summary>
@@ -409,10 +411,9 @@ namespace pumaPersonel
             }
             if (recaff > 0)
             {
-                // After a delete, later SiraNo values for the same person and day move down by one
-                // to close the gap. This match uses the date only, while the delete used date and
-                // time, so the match only finds rows stored at midnight.
-                string updatecommandstr = "update PersonelHareket set SiraNo=SiraNo-1 where PersonelID=" + m_lngPersonelID.ToString() + " and Tarih='" + m_dtmTarih.ToString("yyyy-MM-dd") + "' and SiraNo>" + m_intSiraNo.ToString() + ";";
+                // After a delete, later SiraNo values for the same person and Tarih move down by
+                // one to close the gap, matched by date and time as the delete was.
+                string updatecommandstr = "update PersonelHareket set SiraNo=SiraNo-1 where PersonelID=" + m_lngPersonelID.ToString() + " and Tarih='" + m_dtmTarih.ToString("yyyy-MM-dd HH:mm:ss") + "' and SiraNo>" + m_intSiraNo.ToString() + ";";
                 deleteCommand.CommandText = updatecommandstr;
                 try { deleteCommand.ExecuteNonQuery(); }
                 catch (SqlException se)
