@@ -226,6 +226,7 @@ namespace pumaPersonel
             double ucret = personel.Maas;
             double maasgunluk = 0;
             DateTime giris = phlist[devirhareketindex].Tarih;
+            int blokgun = giris.Day;
             //donguvars
             DateTime dongu = giris;
             // Rows are not filtered by PersonelID, so phlist is expected to hold one person's
@@ -291,11 +292,11 @@ namespace pumaPersonel
                     {
                         if (personel.UcretTipi == "Aylık")
                         {
-                            // Monthly blocks roll over when the day of month matches the block
-                            // start and the length of the block's first month has passed.
-                            if (dongu.Day == giris.Day)
+                            // Monthly blocks roll over on the start's day of month, or the last day
+                            // of a shorter month, once a month has passed since the block began.
+                            if (dongu.Day == Math.Min(blokgun, DateTime.DaysInMonth(dongu.Year, dongu.Month)))
                             {
-                                if (dongu.Date >= giris.Date.AddDays(DateTime.DaysInMonth(giris.Year, giris.Month))) giris = dongu;
+                                if (dongu.Date >= giris.Date.AddMonths(1)) giris = dongu;
                             }
                         }
                         if (personel.UcretTipi == "Haftalık")

@@ -137,6 +137,10 @@ namespace pumaPersonel.Tests
             PersonelHareketList kasim = new PersonelHareketList { Hareket(7, new DateTime(2026, 11, 1), IslemTipi.IseGiris) };
             Assert.Equal(3000, PersonelEkstra.PersonelBakiye(aylik, kasim, new DateTime(2026, 11, 30), false), 6);
             Assert.Equal(3000, PersonelEkstra.PersonelBakiye(aylik, kasim, new DateTime(2026, 12, 1), true), 6);
+            // From 31 January the blocks fall on the last day of shorter months: 28 February,
+            // 31 March and 30 April.
+            PersonelHareketList ocak = new PersonelHareketList { Hareket(7, new DateTime(2026, 1, 31), IslemTipi.IseGiris) };
+            Assert.Equal(9000, PersonelEkstra.PersonelBakiye(aylik, ocak, new DateTime(2026, 4, 30), true), 6);
         }
 
         [Fact]
