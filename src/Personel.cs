@@ -42,8 +42,7 @@ namespace pumaPersonel
                 if (DateTime.Now.Day <= personel.MaasOdeme) maas = new DateTime(DateTime.Now.Year, DateTime.Now.Month, Math.Min(personel.MaasOdeme, DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month)));
                 else
                 {
-                    DateTime ayekle = DateTime.Now;
-                    ayekle = ayekle.AddMonths(1);
+                    DateTime ayekle = DateTime.Now.AddMonths(1);
                     maas = new DateTime(ayekle.Year, ayekle.Month, Math.Min(personel.MaasOdeme, DateTime.DaysInMonth(ayekle.Year, ayekle.Month)));
                 }
             }
@@ -145,9 +144,8 @@ namespace pumaPersonel
             }
             if (devirhareketindex < 0) return NullDate;
 
-            DateTime hakedis = NullDate;
             //devir tarihini ata
-            hakedis = phlist[devirhareketindex].Tarih;
+            DateTime hakedis = phlist[devirhareketindex].Tarih;
             // Same stepping rule as PersonelMaasTarihi, so an unrecognised UcretTipi gives
             // NullDate.
             int ay = 0;
