@@ -540,7 +540,7 @@ namespace pumaPersonel
             m_strKod = Kod;
             // Builds the WHERE text by hand, doubling single quotes in Kod so it stays inside its
             // string literal.
-            Load(scn, trn, "PersonelID=" + m_lngPersonelID.ToString() + " and Kod='" + m_strKod.ToString().Replace("'", "''") + "'");
+            Load(scn, trn, "PersonelID=" + m_lngPersonelID.ToString() + " and Kod='" + m_strKod.Replace("'", "''") + "'");
         }
         /// <summary>
         /// PersonelHakedis tablosundaki SqlWhere koþuluna göre kaydý okur ve nesneyi bu bilgilerle doldurur.
